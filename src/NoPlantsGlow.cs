@@ -1,9 +1,6 @@
 using BepInEx;
-using BepInEx.Configuration;
-using Jotunn.Configs;
 using Jotunn.Entities;
 using Jotunn.Managers;
-using Jotunn.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
